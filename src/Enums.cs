@@ -1,14 +1,23 @@
 namespace M_lizer
 {
-	public enum MidiEventType
+	/// <summary>
+	/// SF2 generator operators, numbered as in the specification.
+	/// </summary>
+	public enum GeneratorType
 	{
-		NoteOn,
-		NoteOff,
-		AfterTouch,
-		ControlChange,
-		ProgramChange,
-		ChannelPresure,
-		PitchWheel,
+		Instrument = 41,
+		KeyRange = 43,
+		CoarseTune = 51,
+		FineTune = 52,
+		SampleID = 53,
+		OverridingRootKey = 58,
+	}
+
+	/// <summary>
+	/// A modulator's source word; nothing reads it yet.
+	/// </summary>
+	public enum ControllerSource
+	{
 	}
 
 	/// <summary>

@@ -458,6 +458,29 @@ namespace M_lizer
             set { this.value &= 255; this.value += (UInt16)(value << 8); }
         }
     }
+    public class Preset
+    {
+        public string name;
+        /// <summary>
+        /// Index of the preset's first zone in the pbag list; checked by CheckRange during linking.
+        /// </summary>
+        internal Int16 startPresetZoneIndex;
+        public Zone[] zones;
+        public Instrument[] instruments;
+
+        public Preset(BinaryReader br)
+        {
+            // The name is a 20-byte field padded with NULs.
+            string name = Encoding.ASCII.GetString(br.ReadBytes(20));
+            if (name.IndexOf('\0') >= 0) name = name.Substring(0, name.IndexOf('\0'));
+            this.name = name;
+            // Preset number and bank are not kept.
+            br.ReadBytes(4);
+            startPresetZoneIndex = br.ReadInt16();
+            // Library, genre and morphology are not kept.
+            br.ReadBytes(12);
+        }
+    }
     public class Instrument
     {
         public string name;
