@@ -70,7 +70,7 @@ namespace M_lizer
                     continue;
                 }
                 byte lowKey = 0;
-                byte highKey = 0;
+                byte highKey = 127;
                 channel.instrument.zones[i].GetKeyRange(ref lowKey, ref highKey);
                 // Zones are skipped unless the note lies within their inclusive key range.
                 if (noteNumber < lowKey ||
