@@ -31,10 +31,9 @@ namespace M_lizer
             // One note for each MIDI key, 0 to 127.
             notes = new Note[128];
             playingNotes = new List<byte>();
-            // The byte counter reaches 128 to end the loop, which a byte can hold. Each note is
-            // given c + 1, so key 0 gets 1 and key 127 gets 128.
+            // The byte counter reaches 128 to end the loop, which a byte can hold. Note c is key c.
             for (byte c = 0; c < 128; c++)
-                notes[c] = new Note((byte)(c + 1), core, this);
+                notes[c] = new Note(c, core, this);
         }
 
         /// <summary>
