@@ -273,8 +273,9 @@ namespace M_lizer
         public ProgramChangeEvent(Byte[] data)
         {
             type = MidiEventType.ProgramChange;
-            // Only the program number is read; it picks an instrument within the sound bank
-            // assigned to the channel.
+            channel = (byte)(data[0] & 15);
+            // The program number picks an instrument within the sound bank assigned to the
+            // channel.
             programNumber = data[1];
         }
 
