@@ -93,8 +93,9 @@ namespace M_lizer
                 else
                 {
                     core.channels[channel].notes[noteNo].Restart();
-                    // Pressing a held key again adds it again, so the list can hold duplicates.
-                    core.channels[channel].playingNotes.Add(noteNo);
+                    // A key already in the list is not added again, so it is rendered once.
+                    if (!core.channels[channel].playingNotes.Contains(noteNo))
+                        core.channels[channel].playingNotes.Add(noteNo);
                 }
             }
             catch
