@@ -405,14 +405,14 @@ namespace M_lizer
             }
         }
         /// <summary>
-        /// Returns the first fine-tune value raw; negative cents come back in two's complement.
+        /// Returns the first fine-tune value in signed cents.
         /// </summary>
-        public UInt16 GetFineTune()
+        public Int16 GetFineTune()
         {
             for (int c = 0; c < generators.Length; c++)
             {
                 if (generators[c].generatorType == GeneratorType.FineTune)
-                    return generators[c].value;
+                    return (Int16)generators[c].value;
             }
             return 0;
         }
