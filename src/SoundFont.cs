@@ -377,10 +377,11 @@ namespace M_lizer
             generatorIndex = br.ReadUInt16();
             modulatorIndex = br.ReadUInt16();
         }
-        public byte GetOriginalNote()
+        public int GetOriginalNote()
         {
             // With no override, 60 is the default root key, which is middle C in MIDI.
             int note = 60;
+            int coarseTune = 0;
             bool pk = false;
             for (int c = 0; c < generators.Length; c++)
             {
@@ -390,19 +391,14 @@ namespace M_lizer
                     pk = true;
                 }
                 if (generators[c].generatorType == GeneratorType.CoarseTune)
-                    note += generators[c].value;
+                    coarseTune += (Int16)generators[c].value;
                 
             }
-            // Coarse tune affects the result only when an override root key is present; otherwise
-            // the sample's own pitch is returned.
-            if (pk == true)
-                return (byte)note;
-            else
-            {
-                if (sampleData == null)
-                    return 60;
-                return sampleData.originalPitch;
-            }
+            // The root key is the override, else the sample's own pitch; coarse tune is signed
+            // semitones that raise the pitch, so it lowers the note that plays at the root.
+            if (pk == false && sampleData != null)
+                note = sampleData.originalPitch;
+            return note - coarseTune;
         }
         /// <summary>
         /// Returns the first fine-tune value in signed cents.
