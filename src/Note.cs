@@ -79,9 +79,6 @@ namespace M_lizer
                     continue;
                 }
                 core.pitchShifter.ShiftAndCopy(i, this, buffers);
-                // Pressure scales the whole buffer after each zone is copied in, so earlier zones'
-                // output is scaled again by every later matching zone.
-                AmplitudeModifier.Modify(buffers, presureAmount);
                 // Once a zone's position passes the loop end (relative to sample start), it jumps
                 // back to the loop start, so a held note keeps sounding.
                 if (positionsInSamples[i] > sampleData.endLoop - sampleData.start)
@@ -89,6 +86,8 @@ namespace M_lizer
                     positionsInSamples[i] = sampleData.startLoop - sampleData.start;
                 }
             }
+            // Pressure scales the whole buffer once, after every matching zone is copied in.
+            AmplitudeModifier.Modify(buffers, presureAmount);
             return;
         }
 
