@@ -127,7 +127,7 @@ namespace M_lizer
 			var c1 = (buffer[x1] - buffer[x0]) / (x1 - x0);
 			var c12 = ((buffer[x2] - buffer[x1]) / (x2 - x1) - (buffer[x1] - buffer[x0]) / (x1 - x0));
 			var c2 = c12 / (x2 - x0);
-			var c13 = ((buffer[x3] - buffer[x2]) / (x3 - x2) - (buffer[x2] - buffer[x1]) / (x2 - x1)) / (x2 - x1) - c2;
+			var c13 = ((buffer[x3] - buffer[x2]) / (x3 - x2) - (buffer[x2] - buffer[x1]) / (x2 - x1)) / (x3 - x1) - c2;
 			var c3 = c13 / (x3 - x0);
 
 			// Newton divided-difference form over four consecutive samples spaced by 1.
