@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using System.Text;
+using Xunit;
+
+namespace M_lizer.Tests
+{
+    public class SoundFontTests
+    {
+        static readonly Encoding Latin1 = Encoding.GetEncoding("iso-8859-1");
+
+        [Theory]
+        [InlineData("sfbk", "WAVE")]
+        [InlineData("INAM\x0C\0\0\0", "INAM\xFF\xFF\xFF\x7F")]
+        [InlineData("smpl", "xmpl")]
+        [InlineData("pbag", "xbag")]
+        [InlineData("\x35\0\x01\0", "\x35\0\x09\0")]
+        public void BrokenFileIsRefused(string part, string broken)
+        {
+            string file = Latin1.GetString(TestBank.Build("Moje banka", new[] { new ushort[] { 58, 60, 53, 1 } }));
+            Assert.Contains(part, file);
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, Latin1.GetBytes(file.Replace(part, broken)));
+            Assert.Equal("Chybny format souboru.", Assert.Throws<ApplicationException>(() => new SoundFont(path)).Message);
+            File.Delete(path);
+        }
+    }
+}
