@@ -12,7 +12,6 @@ namespace M_lizer
     public class PluginEditor : UserControl
     {
         Core core;
-        public Button loadButton;
         /// <summary>
         /// Volba SoundFontu pro každý MIDI kanál; položka 0 je "zadny", položka i + 1 je i-tý načtený SoundFont.
         /// </summary>
@@ -30,7 +29,7 @@ namespace M_lizer
             this.core = core;
             Size = new Size(720, 280);
 
-            loadButton = new Button { Text = "Nacist SoundFont...", Location = new Point(10, 10), Width = 160 };
+            Button loadButton = new Button { Text = "Nacist SoundFont...", Location = new Point(10, 10), Width = 160 };
             loadButton.Click += LoadButtonClick;
             Controls.Add(loadButton);
 

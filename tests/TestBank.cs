@@ -13,7 +13,7 @@ namespace M_lizer.Tests
     /// </summary>
     static class TestBank
     {
-        public const int SampleLength = 4096;
+        const int SampleLength = 4096;
 
         public static byte[] Build(string bankName, params ushort[][][] instruments)
         {
