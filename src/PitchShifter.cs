@@ -109,6 +109,12 @@ namespace M_lizer
 			int x1 = (int)Math.Truncate(x) + 1;
 			int x2 = (int)Math.Truncate(x) + 2;
 
+			// When the third sample is beyond the buffer, linear interpolation is used instead.
+			if (x2 >= buffer.Length)
+			{
+				return LinearInterpolation(buffer, x);
+			}
+
 			var c0 = buffer[x0];
 			var c1 = (buffer[x1] - buffer[x0]) / (x1 - x0);
 			var c2 = (((buffer[x2] - buffer[x1]) / (x2 - x1)) - c1) / (x2 - x0);
@@ -122,6 +128,12 @@ namespace M_lizer
 			int x1 = (int)Math.Truncate(x) + 1;
 			int x2 = (int)Math.Truncate(x) + 2;
 			int x3 = (int)Math.Truncate(x) + 3;
+
+			// When the fourth sample is beyond the buffer, quadratic interpolation is used instead.
+			if (x3 >= buffer.Length)
+			{
+				return QuadraticInterpolation(buffer, x);
+			}
 
 			var c0 = buffer[x0];
 			var c1 = (buffer[x1] - buffer[x0]) / (x1 - x0);

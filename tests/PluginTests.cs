@@ -209,6 +209,8 @@ namespace M_lizer.Tests
                 for (int j = i + 1; j < audio.Count; j++)
                     Assert.NotEqual(audio[i], audio[j]);
             Assert.Equal(0.125f, PitchShifter.CubicInterpolation(new float[] { 0, 1, 8, 27 }, 0.5f));
+            Assert.Equal(3f, PitchShifter.CubicInterpolation(new float[] { 0, 1, 8, 27 }, 1.5f));
+            Assert.Equal(17.5f, PitchShifter.QuadraticInterpolation(new float[] { 0, 1, 8, 27 }, 2.5f));
         }
     }
 }
