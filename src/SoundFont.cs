@@ -102,8 +102,10 @@ namespace M_lizer
         {
             if (Encoding.ASCII.GetString(br.ReadBytes(4)) != "LIST") throw new ApplicationException("Chybny format souboru.");
             long listSize = br.ReadUInt32();
+            long endPos = br.BaseStream.Position + listSize;
             if (Encoding.ASCII.GetString(br.ReadBytes(4)) != "sdta") throw new ApplicationException("Chybny format souboru.");
-            // smpl must come first in sdta. The sdta list size is overwritten by the smpl size.
+            // smpl must come first in sdta. The sdta list size is overwritten by the smpl size;
+            // what follows smpl in the list, such as sm24, is skipped at the end.
             if (Encoding.ASCII.GetString(br.ReadBytes(4)) != "smpl") throw new ApplicationException("Chybny format souboru.");
             listSize = br.ReadUInt32();
             // The size must fit an int for ReadBytes and must not run past the end of the file.
@@ -116,6 +118,7 @@ namespace M_lizer
             {
                 data[a / 2] = (Single)(Convert.ToDouble(BitConverter.ToInt16(bytes, a) / 32767F));
             }
+            br.BaseStream.Position = endPos;
         }
     }
     public class Data

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using Xunit;
 
@@ -22,6 +23,21 @@ namespace M_lizer.Tests
             string path = Path.GetTempFileName();
             File.WriteAllBytes(path, Latin1.GetBytes(file.Replace(part, broken)));
             Assert.Equal("Chybny format souboru.", Assert.Throws<ApplicationException>(() => new SoundFont(path)).Message);
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void SubChunkAfterSmplIsSkipped()
+        {
+            byte[] bank = TestBank.Build("Moje banka", new[] { new ushort[] { 58, 60 } });
+            string file = Latin1.GetString(bank);
+            int sdtaSize = file.IndexOf("sdta") - 4, pdtaList = file.IndexOf("pdta") - 8;
+            byte[] sm24 = Latin1.GetBytes("sm24\x02\0\0\0\0\0");
+            byte[] withSm24 = bank.Take(pdtaList).Concat(sm24).Concat(bank.Skip(pdtaList)).ToArray();
+            BitConverter.GetBytes(BitConverter.ToInt32(bank, sdtaSize) + sm24.Length).CopyTo(withSm24, sdtaSize);
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, withSm24);
+            Assert.Single(new SoundFont(path).data.instruments);
             File.Delete(path);
         }
     }
