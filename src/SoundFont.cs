@@ -21,17 +21,24 @@ namespace M_lizer
         public Data data;
         public SoundFont(string filePath)
         {
-            // The reader stays open for the object's lifetime and is never disposed here.
+            // The reader is closed once the file is read, or when a check fails.
             br = new BinaryReader(new FileStream(filePath, FileMode.Open, FileAccess.Read));
-            // The file must be a RIFF chunk of form "sfbk".
-            if (Encoding.ASCII.GetString(br.ReadBytes(4)) != "RIFF") throw new ApplicationException("Chybny format souboru.");
-            size = br.ReadUInt32();
-            if (Encoding.ASCII.GetString(br.ReadBytes(4)) != "sfbk") throw new ApplicationException("Chybny format souboru.");
-            // The INFO, sdta and pdta lists are read one after another, so they must appear in
-            // that order in the file.
-            info = new Info(br);
-            sample = new Sample(br);
-            data = new Data(br);
+            try
+            {
+                // The file must be a RIFF chunk of form "sfbk".
+                if (Encoding.ASCII.GetString(br.ReadBytes(4)) != "RIFF") throw new ApplicationException("Chybny format souboru.");
+                size = br.ReadUInt32();
+                if (Encoding.ASCII.GetString(br.ReadBytes(4)) != "sfbk") throw new ApplicationException("Chybny format souboru.");
+                // The INFO, sdta and pdta lists are read one after another, so they must appear in
+                // that order in the file.
+                info = new Info(br);
+                sample = new Sample(br);
+                data = new Data(br);
+            }
+            finally
+            {
+                br.Close();
+            }
         }
     }
 
