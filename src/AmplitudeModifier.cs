@@ -10,7 +10,7 @@ namespace M_lizer
             for (int i = 0; i < buffers.Length; i++)
             {
                 for (int j = 0; j < buffers[i].SampleCount; j++)
-                    buffers[i][j] *= (float)(amount / (float)127);
+                    buffers[i][j] *= amount / 127f;
             }
         }
     }

@@ -41,7 +41,7 @@ namespace M_lizer
             {
                 // Ratio 2^(semitones/12) where fine tune is in cents; note 72 on a zone rooted at
                 // 60 with no fine tune gives 2.0, an octave up.
-                pitchValues[i] = (float)Math.Pow(2, (float)(noteNumber - channel.instrument.zones[i].GetOriginalNote() + (channel.instrument.zones[i].GetFineTune() / 100f)) / 12);
+                pitchValues[i] = (float)Math.Pow(2, (noteNumber - channel.instrument.zones[i].GetOriginalNote() + (channel.instrument.zones[i].GetFineTune() / 100f)) / 12);
             }
         }
 

@@ -72,7 +72,7 @@ namespace M_lizer
 				// to the loop start.
 				if (note.positionsInSamples[zoneIndex] > sampleData.endLoop - sampleData.start)
 				{
-					note.positionsInSamples[zoneIndex] = (float)(sampleData.startLoop - sampleData.start);
+					note.positionsInSamples[zoneIndex] = sampleData.startLoop - sampleData.start;
 				}
 			}
 		}

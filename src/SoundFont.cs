@@ -123,7 +123,7 @@ namespace M_lizer
             // -32768 gives slightly below -1. A trailing odd byte is left out.
             for (Int32 a = 0; a + 1 < bytes.Length; a += 2)
             {
-                data[a / 2] = (Single)(Convert.ToDouble(BitConverter.ToInt16(bytes, a) / 32767F));
+                data[a / 2] = BitConverter.ToInt16(bytes, a) / 32767F;
             }
             br.BaseStream.Position = endPos;
         }
