@@ -392,13 +392,13 @@ namespace M_lizer
             // With no override, 60 is the default root key, which is middle C in MIDI.
             int note = 60;
             int coarseTune = 0;
-            bool pk = false;
+            bool rootKeyOverridden = false;
             for (int c = 0; c < generators.Length; c++)
             {
                 if (generators[c].generatorType == GeneratorType.OverridingRootKey)
                 {
                     note = generators[c].LowByte;
-                    pk = true;
+                    rootKeyOverridden = true;
                 }
                 if (generators[c].generatorType == GeneratorType.CoarseTune)
                     coarseTune += (Int16)generators[c].value;
@@ -406,7 +406,7 @@ namespace M_lizer
             }
             // The root key is the override, else the sample's own pitch; coarse tune is signed
             // semitones that raise the pitch, so it lowers the note that plays at the root.
-            if (pk == false && sampleData != null)
+            if (rootKeyOverridden == false && sampleData != null)
                 note = sampleData.originalPitch;
             return note - coarseTune;
         }
