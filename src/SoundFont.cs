@@ -428,8 +428,7 @@ namespace M_lizer
         /// </summary>
         public void GetKeyRange(ref byte minNote, ref byte maxNote)
         {
-            int zonesCount = generators.Length;
-            for (int c = 0; c < zonesCount; c++)
+            for (int c = 0; c < generators.Length; c++)
             {
                 if (generators[c].generatorType == GeneratorType.KeyRange)
                 {
