@@ -44,7 +44,7 @@ namespace M_lizer
         {
             this.instrument = instrument;
             this.data = data;
-            for (int c = 0; c != 128; c++)
+            for (int c = 0; c != notes.Length; c++)
             {
                 notes[c].Reload();
             }
