@@ -9,7 +9,8 @@ namespace M_lizer.Tests
 {
     public class PluginTests
     {
-        const ushort Keys = 43, Coarse = 51, Fine = 52, SampleId = 53, Root = 58;
+        const ushort Keys = (ushort)GeneratorType.KeyRange, Coarse = (ushort)GeneratorType.CoarseTune, Fine = (ushort)GeneratorType.FineTune,
+            SampleId = (ushort)GeneratorType.SampleID, Root = (ushort)GeneratorType.OverridingRootKey;
         static readonly ushort[] Plain = { Root, 60 };
 
         /// <summary>The ramp sample's position at the last frame, over the frames: the pitch step.</summary>
